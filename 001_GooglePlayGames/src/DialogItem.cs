@@ -34,7 +34,7 @@ public class DialogItem
 
 	public string customIcon;
 
-	public static DialogItem Create(string message, object speaker, bool hasChoice, string customIcon = null)
+	public static DialogItem Create(string message, object speaker, bool hasChoice = false, string customIcon = null)
 	{
 		DialogItem item = new DialogItem();
 		item.message = message;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using SBiCloudKVSPlugin;
 
 public class GameModel {
 	static GameModel _instance;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Dreamteck;
 using UnityEngine;
-using CielaSpike;
 
 public class SurfGameController : MonoBehaviour {
 	public static SurfGameController instance = null;

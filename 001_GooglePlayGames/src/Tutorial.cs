@@ -40,6 +40,35 @@ public class Tutorial : MonoBehaviour {
         leftThumb.transform.Translate( slideDelta );
         rightThumb.transform.Translate( slideDeltaRight );
         leftFingerThumb.transform.Translate( slideDeltaFinger );
+
+        StartCoroutine( DueTutorialSequences() );
+    }
+
+    /// <summary>
+    /// In a story race each sequence plays once: the first race, the first that knows the trick and
+    /// the first with the wrench.
+    /// </summary>
+    private IEnumerator DueTutorialSequences()
+    {
+        GameModel model = GameModel.GetInstance();
+        if( model.gameplayMode != SurfMode.Story )
+            yield break;
+
+        if( !model.hasDoneTutorial.Get() )
+        {
+            model.hasDoneTutorial.Set( true );
+            yield return StartCoroutine( FirstTutorialSequence() );
+        }
+        if( model.KnowsTrick && !model.hasDoneTrickTutorial.Get() )
+        {
+            model.hasDoneTrickTutorial.Set( true );
+            yield return StartCoroutine( TrickTutorialSequence() );
+        }
+        if( model.HasWrench && !model.hasDoneWrenchTutorial.Get() )
+        {
+            model.hasDoneWrenchTutorial.Set( true );
+            yield return StartCoroutine( WrenchTutorialSequence() );
+        }
     }
 
     public IEnumerator FirstTutorialSequence()

@@ -1,14 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// Public calls forward to private native entry points, which have empty bodies and do nothing
-/// here, so no board opens and no data is sent.
+/// Public calls forward to private native entry points: opening the boards prints the ones the
+/// social platform keeps, and searching and sending go through the device's nearby-peer sessions
+/// under this device's name. Peers found this way are reported to the MultiPeerConnectivityHelper
+/// object only, so with no MultiPeerConnectivity running they are not heard of.
 /// </summary>
 public class GameCenterUtil {
 	
 	private static void GameCenter_OpenLeaderboards() {
+		Social.ShowLeaderboardUI();
 	}
 	
+	// Achievements, progress and scores: nothing public calls these three, so they stay empty and
+	// report nothing.
 	private static void GameCenter_OpenAchievements() {
 	}
 	
@@ -19,12 +24,15 @@ public class GameCenterUtil {
 	}
 	
 	private static void GameCenter_BeginSearching(string sessionID) {
+		NearbySessions.BeginSearching(sessionID, SystemInfo.deviceName);
 	}
 	
 	private static void GameCenter_EndSearching() {
+		NearbySessions.EndSearching();
 	}
 	
 	private static void GameCenter_SendData(string data, bool guaranteeDelivery) {
+		NearbySessions.SendData(data, guaranteeDelivery);
 	}
 
 	/// <summary>

@@ -8,13 +8,18 @@ public class Peer {
 
 public class MultiPeerConnectivity : MonoBehaviour {
 	
+	// The device's native calls, handed on to its nearby-peer sessions; they answer through the
+	// msg* callbacks below.
 	private static void UnityMultiPeer_BeginSearching (string serviceType, string displayName) {
+		NearbySessions.BeginSearching(serviceType, displayName);
 	}
 	
 	private static void UnityMultiPeer_EndSearching() {
+		NearbySessions.EndSearching();
 	}
 	
 	private static void UnityMultiPeer_SendData(string data, bool guaranteeDelivery) {
+		NearbySessions.SendData(data, guaranteeDelivery);
 	}
 	
 	static GameObject helperObject;

@@ -1,5 +1,6 @@
 using UnityEngine;
 
+namespace SBiCloudKVSPlugin {
 public class iCloudKVS {
 	
 	/// <summary>
@@ -69,4 +70,5 @@ public class iCloudKVS {
 		UnityKVS_ClearAll();
 	}
 	
+}
 }

@@ -1,0 +1,8 @@
+public enum Boards {
+	Default,
+	Flame,
+	Arrow,
+	Dolphin,
+	Rocket,
+	Current = Flame
+}

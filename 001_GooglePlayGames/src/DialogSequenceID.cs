@@ -1,0 +1,11 @@
+public enum DialogSequenceID {
+	None,
+	SurfAceFirstDay,
+	TipsAboutOtherSurfers,
+	BeatAxle,
+	BeatBiff,
+	BeatSergio,
+	BeatSlater,
+	BeatSurfAce,
+	CoolItWrenchy
+}

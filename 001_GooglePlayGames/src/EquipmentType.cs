@@ -1,0 +1,6 @@
+public enum EquipmentType {
+	Hat,
+	Board,
+	Weapon,
+	Trick
+}

@@ -1,0 +1,5 @@
+public enum RPSResult {
+	PlayerWin,
+	PlayerLose,
+	Tie
+}

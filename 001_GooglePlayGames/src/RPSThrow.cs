@@ -1,0 +1,6 @@
+public enum RPSThrow {
+	None,
+	Rock,
+	Paper,
+	Scissors
+}

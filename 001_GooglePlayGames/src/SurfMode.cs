@@ -1,0 +1,7 @@
+public enum SurfMode {
+	None,
+	Story,
+	Head2Head,
+	Practice,
+	SunsetRace
+}

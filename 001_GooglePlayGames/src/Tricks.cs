@@ -1,0 +1,5 @@
+public enum Tricks {
+	None,
+	Superbro,
+	Grab = Superbro
+}

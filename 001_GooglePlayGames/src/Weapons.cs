@@ -1,0 +1,7 @@
+public enum Weapons {
+	None,
+	Wrench,
+	Weap3,
+	Weap4,
+	Weap5
+}
