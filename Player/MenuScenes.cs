@@ -84,17 +84,19 @@ static partial class Scenes
 		bunk.talkerSleepAnchor = Obj("TalkerSleepAnchor", null, -200, 0).transform;
 		bunk.talkerAnchor = Obj("TalkerAnchor", null, 150, -100).transform;
 
+		// The others wait out of sight until one of them is called in as the talker.
 		tk2dSpriteAnimator you = Animator("You", null, DudeLibrary(), -20, -100);
 		you.Sprite.SetSprite("StandFront0");
 		bunk.dudeMap = new[] { new DudeToIDMap { id = SurferID.You, dude = you } }
 			.Concat(new[] { SurferID.Axle, SurferID.Biff, SurferID.Sergio, SurferID.Slater, SurferID.SurfAce }
 				.Select(id => new DudeToIDMap { id = id, dude = Animator(id.ToString(), null, DudeLibrary(), 700, -100) })).ToArray();
 
+		// Active from the start: its Start hides its parts before the first dialog opens.
 		DialogSystem dialog = Add<DialogSystem>("DialogSystem", null, 0, -220);
 		GameObject box = Obj("DialogBox", dialog.transform);
-		Button("Continue", box.transform, dialog.gameObject, "PressContinue");
 		dialog.body = Text("DialogText", box.transform, "", -250, 40);
-		dialog.continueArrow = Sprite("ContinueArrow", box.transform, "arrow", 400, -50);
+		// The arrow is the continue button, so it can only be clicked once the text is out.
+		dialog.continueArrow = Button("Continue", box.transform, dialog.gameObject, "PressContinue", 400, -50).GetComponent<tk2dSprite>();
 		dialog.faceSprite = Sprite("Face", box.transform, null, -400, 0);
 		dialog.faceSprite.Collection.spriteNames = Enum.GetValues(typeof(SurferID)).Cast<SurferID>().Select(id => id.GetFaceSpriteName())
 			.Where(face => face != null).Concat(new[] { Constants.ITEM_WRENCH_ICON, Constants.ITEM_HAT_ICON, Constants.ITEM_TRICK_ICON,

@@ -104,7 +104,7 @@ static class Program
 		return (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 	}
 
-	/// <summary>Clicks the button of that name, or else sends the message to the active objects that have it.</summary>
+	/// <summary>Clicks the button of that name, or else sends the message to the active objects whose game scripts have it.</summary>
 	public static void Click(string name)
 	{
 		tk2dUIItem button = Engine.Objects.Where(g => g.name == name && g.activeInHierarchy)
@@ -114,7 +114,8 @@ static class Program
 			return;
 		}
 		GameObject[] receivers = Engine.Objects.Where(g => g.activeInHierarchy && g.GetComponents<Component>().Any(c =>
-			c.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)).ToArray();
+			c.GetType().Assembly == typeof(GameModel).Assembly
+			&& c.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null)).ToArray();
 		if (receivers.Length == 0) {
 			Console.WriteLine("Nothing to click: " + name);
 		}
@@ -126,6 +127,8 @@ static class Program
 	public static void Show()
 	{
 		Console.WriteLine("--- " + Engine.LoadedScene + " at " + Time.time.ToString("0.0", CultureInfo.InvariantCulture) + "s ---");
+		string last = null;
+		int repeats = 0;
 		foreach (GameObject go in Engine.Objects.Where(g => g.activeInHierarchy && g.hideFlags == HideFlags.None)) {
 			string shown = "";
 			tk2dTextMesh text = go.GetComponent<tk2dTextMesh>();
@@ -145,9 +148,25 @@ static class Program
 				shown += " at " + go.transform.position + " points " + surfer.totalTrickPoints + " place " + surfer.place
 					+ (surfer.inAir ? " in air" : "") + (surfer.onBoard ? "" : " bailed");
 			}
-			if (shown != "") {
-				Console.WriteLine(go.name + ":" + shown);
+			if (shown == "") {
+				continue;
 			}
+			// Copies showing the same thing, such as coins, print once with their count.
+			if (go.name + ":" + shown == last) {
+				repeats++;
+				continue;
+			}
+			Print(last, repeats);
+			last = go.name + ":" + shown;
+			repeats = 1;
+		}
+		Print(last, repeats);
+	}
+
+	static void Print(string line, int count)
+	{
+		if (line != null) {
+			Console.WriteLine(line + (count > 1 ? " (x" + count + ")" : ""));
 		}
 	}
 }

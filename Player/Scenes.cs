@@ -275,6 +275,7 @@ static partial class Scenes
 		sunMeter.sunAnim = Animator("SunMeterSprite", sunMeter.transform, Library("SunMeter:10"));
 
 		SunsetRaceController sunset = Add<SunsetRaceController>("SunsetRace");
+		sunset.decayPerSecond = 100;
 		TrickMeter meter = Add<TrickMeter>("TrickMeter", camera.transform, 0, 280);
 		meter.playerSurfer = controls;
 		meter.sunsetRaceController = sunset;

@@ -46,8 +46,13 @@ public static class NearbySessions
 			}
 		}
 		string hostName = Environment.GetEnvironmentVariable("NEARBY_HOST") ?? "localhost";
-		host = Dns.GetHostAddresses(hostName).Where(IPAddress.IsLoopback)
-			.OrderBy(a => a.AddressFamily != AddressFamily.InterNetwork).FirstOrDefault();
+		try {
+			host = Dns.GetHostAddresses(hostName).Where(IPAddress.IsLoopback)
+				.OrderBy(a => a.AddressFamily != AddressFamily.InterNetwork).FirstOrDefault();
+		}
+		catch (SocketException) {
+			host = null;
+		}
 		if (host == null) {
 			Debug.LogWarning("Nearby sessions: " + hostName + " is not a loopback address, not searching");
 			return;

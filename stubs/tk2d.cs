@@ -103,6 +103,7 @@ public class tk2dSpriteAnimator : MonoBehaviour
 
 	public void SetFrame(int index)
 	{
+		clip = clip ?? DefaultClip;
 		if (clip == null || clip.frames.Length == 0) {
 			return;
 		}
