@@ -66,9 +66,9 @@ public class Fader : MonoBehaviour {
 			background.gameObject.SetActive(false);
 		}
 		
+		isSwitching = false;
 		Application.LoadLevel(sceneName);
 		yield return 0;
-		isSwitching = false;
 		yield return StartCoroutine(Fade(1f, 0f));
 	}
 	

@@ -50,6 +50,7 @@ public class MultiplayerLobbyController : MonoBehaviour {
 			}
 			else {
 				playerViewList[i].gameObject.SetActive(false);
+				playerNameList[i].text = string.Empty;
 			}
 		}
 		
