@@ -38,13 +38,7 @@ public static class NearbySessions
 		if (socket != null && sessionID == session) {
 			return;
 		}
-		if (socket != null) {
-			string[] left = peers.Keys.ToArray();
-			EndSearching();
-			foreach (string id in left) {
-				Deliver("msgPeerDisconnected", id);
-			}
-		}
+		EndSearching();
 		string hostName = Environment.GetEnvironmentVariable("NEARBY_HOST") ?? "localhost";
 		try {
 			host = Dns.GetHostAddresses(hostName).Where(IPAddress.IsLoopback)

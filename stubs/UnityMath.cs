@@ -70,14 +70,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler(Vector3 e) { return Euler(e.x, e.y, e.z); }
 
-		/// <summary>The angle about z, the only one a 2D scene turns by.</summary>
-		public Vector3 eulerAngles {
-			get {
-				float zAngle = (float)Math.Atan2(2 * (w * z + x * y), 1 - 2 * (y * y + z * z)) * Mathf.Rad2Deg;
-				return new Vector3(0, 0, zAngle < 0 ? zAngle + 360 : zAngle);
-			}
-		}
-
 		public static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
 
 		public static Quaternion operator *(Quaternion a, Quaternion b)

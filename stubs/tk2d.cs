@@ -74,7 +74,6 @@ public class tk2dSpriteAnimator : MonoBehaviour
 	public tk2dSpriteAnimationClip DefaultClip { get { return Library == null ? null : Library.clips[DefaultClipId]; } }
 	public tk2dSpriteAnimationClip CurrentClip { get { return clip; } }
 	public int CurrentFrame { get { return frame; } }
-	public bool Playing { get { return playing; } }
 	public tk2dBaseSprite Sprite { get { return GetComponent<tk2dBaseSprite>(); } }
 
 	public void Play() { Play(clip ?? DefaultClip); }
@@ -157,7 +156,6 @@ public class tk2dTextMesh : MonoBehaviour
 public class tk2dCamera : MonoBehaviour
 {
 	public int nativeResolutionWidth = 960;
-	public int nativeResolutionHeight = 640;
 }
 
 /// <summary>A button; the host clicks it.</summary>
