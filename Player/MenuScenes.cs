@@ -9,7 +9,6 @@ static partial class Scenes
 	/// <summary>The equipment closet: gear to click, and the player figure wearing it.</summary>
 	static void Title()
 	{
-		Text("Title", null, "SURF BROS", 0, 250);
 		EquipmentController closet = Add<EquipmentController>("EquipmentCloset");
 		closet.hatItems = Equipment("Hat", closet.transform, 150, "None", "BackwardsHat", "Sombrero", "TopHat", "SpaceHelmet");
 		closet.boardItems = Equipment("Board", closet.transform, 50, "Default", "Flame", "Arrow", "Dolphin", "Rocket");

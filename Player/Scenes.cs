@@ -215,7 +215,7 @@ static partial class Scenes
 		surfer.pointsAccum = 300;
 		Set(surfer, "perfectLandingThreshold", 0.95f);
 		Set(surfer, "goodLandingThreshold", 0.8f);
-		Set(surfer, "sketchyLandingThreshold", 0.4f);
+		Set(surfer, "sketchyLandingThreshold", 0.3f);
 		return surfer;
 	}
 

@@ -58,6 +58,20 @@ public class RaceTests
 		World.NoErrors();
 	}
 
+	[Fact]
+	public void StoryRace_TrickTutorialDemoLandsOnTheBoard()
+	{
+		World.Fresh(3);
+		World.Model.hasDoneTutorial.Set(true);
+		World.Model.KnowsTrick = true;
+		World.Load("Game");
+		SurferController p = World.Get<SurferController>("Player");
+		World.Wait(12);
+		Assert.True(World.Model.hasDoneTrickTutorial.Get());
+		Assert.True(InScene("Game") && p.onBoard);
+		Assert.True(p.totalTrickPoints > 0);
+	}
+
 	// Job 3
 	[Fact]
 	public void Practice_RaceAlone_ResultsListYou_ContinueStartsPracticeAgain()
