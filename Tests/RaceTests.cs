@@ -24,7 +24,7 @@ public class RaceTests
 	[Fact]
 	public void StoryRace_TutorialThenKeysFlySpinAndLand_BailEndsRaceInResults()
 	{
-		World.Fresh();
+		World.Fresh(10);
 		World.Load("Game");
 		SurferController p = World.Get<SurferController>("Player");
 		World.Wait(1.5f);

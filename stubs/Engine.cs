@@ -231,6 +231,9 @@ namespace UnityEngine
 				go.transform.parent.children.Remove(go.transform);
 			}
 			foreach (Component c in go.components) {
+				if (c is MonoBehaviour && ((MonoBehaviour)c).awoken) {
+					Call((MonoBehaviour)c, "OnDestroy");
+				}
 				c.destroyed = true;
 			}
 			go.destroyed = true;

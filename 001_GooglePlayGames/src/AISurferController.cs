@@ -44,8 +44,6 @@ public class AISurferController : MonoBehaviour
         stateMachine.addState(new AIJumpState());
 
         targetAngle = surfer.angle;
-        // Random offset added to the surfer's trick points.
-        surfer.totalTrickPoints += UnityEngine.Random.Range(0, 1000);
     }
     
     // Update is called once per frame

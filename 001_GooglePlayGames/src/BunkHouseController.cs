@@ -303,15 +303,18 @@ public class BunkHouseController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Logs the analytics event when the dialog is built, not when the player actually declines,
-    /// and it uses whatever talkerID is current, so callers must set talkerID first.
+    /// Logs the analytics event when the player declines, for whatever talkerID is current when
+    /// the dialog is built, so callers must set talkerID first.
     /// </summary>
     DialogItem GetDeclineRPSDialog() {
 
-        Flurry.AddParameter("Opponent", talkerID.GetSurferName());
-        Flurry.LogEvent("DeclineRPS");
+        string opponent = talkerID.GetSurferName();
         DialogItem declineDialog = DialogItem.Create("You decide to go to bed early.", null, false, Constants.ITEM_BED_ICON);
-        declineDialog.openAction = PutPlayerInBed;
+        declineDialog.openAction = delegate() {
+            Flurry.AddParameter("Opponent", opponent);
+            Flurry.LogEvent("DeclineRPS");
+            PutPlayerInBed();
+        };
 
         return declineDialog;
     }

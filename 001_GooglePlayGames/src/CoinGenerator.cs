@@ -106,7 +106,7 @@ public class CoinGenerator : MonoBehaviour
 		currentCoinGroup.rewardAllCoins = true;
 
 		//get random chunk
-		CoinPattern pattern = patternCollection.coinPatterns[Mathf.FloorToInt(patternCollection.coinPatterns.Count * Random.value)];
+		CoinPattern pattern = patternCollection.coinPatterns[Random.Range(0, patternCollection.coinPatterns.Count)];
 
 		Vector3 anchorPoint = spawnTransform.position;
 		anchorPoint.y = spawnAnchorY;

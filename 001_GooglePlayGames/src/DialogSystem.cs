@@ -286,7 +286,7 @@ public class DialogSystem : MonoBehaviour
 			faceSprite.gameObject.SetActive(false);
 		}
 
-		fullBodyText = item.message;
+		fullBodyText = item.message ?? string.Empty;
 		// Pads newlines with a space so a line break starts its own chunk and stays in the text
 		// after splitting on spaces.
 		fullBodyText = fullBodyText.Replace("\n", " \n");

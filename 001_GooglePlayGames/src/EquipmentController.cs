@@ -39,9 +39,8 @@ public class EquipmentController : MonoBehaviour
 
     public void OnClickEquipment( tk2dUIItem uiItem )
     {
-        // Needs the EquipmentItem on the same object as the clicked tk2dUIItem, which may differ
-        // from the child where PopulateItems found it.
-        EquipmentItem equipment = uiItem.GetComponent<EquipmentItem>();
+        // The EquipmentItem sits on the clicked tk2dUIItem's object or on a parent of it.
+        EquipmentItem equipment = uiItem.GetComponentInParent<EquipmentItem>();
         
         GameModel model = GameModel.GetInstance();
 

@@ -30,6 +30,12 @@ public class MultiplayerLobbyController : MonoBehaviour {
 	void Update () {
 	
 	}
+	
+	void OnDestroy () {
+		MultiPeerConnectivity.OnPeerConnect -= OnPeerConnect;
+		MultiPeerConnectivity.OnPeerDisconnect -= OnPeerDisconnect;
+		MultiPeerConnectivity.OnData -= OnData;
+	}
 	 
 	private void updateViews() {
 		// Slot 0 is the local player, so slot i shows connected peer i-1 and extra slots are
@@ -57,6 +63,7 @@ public class MultiplayerLobbyController : MonoBehaviour {
 		// With no peers the local ready state is cleared and the ready button hidden.
 		if (MultiPeerConnectivity.connectedPeers.Count == 0) {
 			isReady = false;
+			readyText.text = "LET'S GO";
 			waitingText.gameObject.SetActive(true);
 			readyButton.gameObject.SetActive(false);
 			playerViewList[0].Play("PodiumLose");

@@ -330,7 +330,9 @@ public class SurfGameController : MonoBehaviour {
 			if (tweakAudio) {
 				SoundKit.instance.backgroundSound.Volume = 0.2f;
 			
-				waveLoop.Volume = 0.1f;
+				if (waveLoop != null) {
+					waveLoop.Volume = 0.1f;
+				}
 			}
 			
 			// Update still runs at timeScale 0, so sorting and the place display keep updating
@@ -346,7 +348,9 @@ public class SurfGameController : MonoBehaviour {
 			if (tweakAudio) {
 				SoundKit.instance.backgroundSound.Volume = 1f;
 			
-				waveLoop.Volume = waveLoopVolume;
+				if (waveLoop != null) {
+					waveLoop.Volume = waveLoopVolume;
+				}
 			}
 			
 			Time.timeScale = 1f;

@@ -345,6 +345,7 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 			// points with each win. Example: 150 points after 2 wins gives ceil(150*2) = 300.
 			totalTrickPoints += UnityEngine.Random.Range(100, 200);
 			initialSurfSpeed += UnityEngine.Random.Range(0, 20);
+			surfSpeed = initialSurfSpeed;
 			
 			if (gameModel.StoryModeWinCount > 0) {
 				trickMultiplier += gameModel.StoryModeWinCount;
@@ -389,15 +390,13 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 		sprayOne.transform.position = transform.position;
 		sprayOneAnim.gameObject.SetActive(true);
 		sprayOneAnim.PlayFrom(0);
-		// This adds another handler on every jump and landing, so OnSprayDone runs once per
-		// subscription. Deactivating more than once changes nothing.
-		sprayOneAnim.AnimationCompleted += OnSprayDone;
+		sprayOneAnim.AnimationCompleted = OnSprayDone;
 		
 		sprayTwo.transform.rotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg - 110, Vector3.forward);
 		sprayTwo.transform.position = transform.position;
 		sprayTwoAnim.gameObject.SetActive(true);
 		sprayTwoAnim.PlayFrom(0);
-		sprayTwoAnim.AnimationCompleted += OnSprayDone;
+		sprayTwoAnim.AnimationCompleted = OnSprayDone;
 	}
 	
 	private List<tk2dSprite> wakeList = new List<tk2dSprite>();

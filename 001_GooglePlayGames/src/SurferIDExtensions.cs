@@ -12,7 +12,7 @@ public static class SurferIDExtensions  {
     if (sid == SurferID.Slater)  return "Slater";
     if (sid == SurferID.SurfAce) return "Surf Ace";
     if (sid == SurferID.You)     return "You";
-    if (sid == SurferID.SharkMan)     return "You";
+    if (sid == SurferID.SharkMan)     return "Shark Man";
     
     // Any other ID gets an empty name.
     return string.Empty;

@@ -10,9 +10,11 @@ public class WaveBreakAnimation : MonoBehaviour {
     private float randTwo;
     private float randThree;
     private float randFour;
+    private Vector3 startPosition;
 
 	// Use this for initialization
 	void Start () {
+        startPosition = transform.localPosition;
         randOne = Random.value;
         randTwo = Random.value;
         randThree = Random.value;
@@ -22,9 +24,7 @@ public class WaveBreakAnimation : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
     {
-        // Adds the offset to localPosition every frame, so the motion accumulates and its size
-        // depends on frame rate.
-        transform.localPosition += new Vector3( Mathf.Sin( Time.time * ( 15.0f - randFour * 5.0f ) + randOne * 100.0f ) * ( 1.0f + randThree * 2.0f ),
+        transform.localPosition = startPosition + new Vector3( Mathf.Sin( Time.time * ( 15.0f - randFour * 5.0f ) + randOne * 100.0f ) * ( 1.0f + randThree * 2.0f ),
             Mathf.Sin( Time.time * ( 10.0f + (randThree * 5.0f ) ) + randTwo * 100.0f ) * ( 3.0f + randFour * 5.0f ), 0.0f );
     }
 }

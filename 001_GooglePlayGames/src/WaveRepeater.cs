@@ -16,7 +16,7 @@ public class WaveRepeater : MonoBehaviour
 
     private void Start()
     {
-        currentBackgroundSnapPoint = -1;
+        currentBackgroundSnapPoint = int.MinValue;
     }
 
 	private void Update()
@@ -25,10 +25,9 @@ public class WaveRepeater : MonoBehaviour
         // -2000.
         int snapPoint = Mathf.FloorToInt( camera2D.transform.position.x / backgroundWidth );
 
-        // currentBackgroundSnapPoint is never updated here, so this check passes whenever the snap
-        // point isn't -1.
         if( snapPoint != currentBackgroundSnapPoint )
         {
+            currentBackgroundSnapPoint = snapPoint;
             waveBackgroundOne.transform.SetWorldX( snapPoint * backgroundWidth );
             waveBackgroundTwo.transform.SetWorldX( (snapPoint+1) * backgroundWidth );
         }

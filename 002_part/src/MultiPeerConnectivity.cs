@@ -114,7 +114,7 @@ public class MultiPeerConnectivity : MonoBehaviour {
 	
 	void msgDataReceived(string dataString) { // string "peerID|||data"
 
-		string[] separated = dataString.Split(new string[] { "|||" }, System.StringSplitOptions.None);
+		string[] separated = dataString.Split(new string[] { "|||" }, 2, System.StringSplitOptions.None);
 		string _peerID = separated[0];
 		string data = separated[1];
 		
