@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -84,6 +85,27 @@ public class EveningTests
 		Assert.Equal(100.0, Social.Progress[achievement]);
 		Assert.Equal(talker != SurferID.SurfAce, m.HasBeatenSurfer(talker));
 		Assert.Equal(0, m.consecutiveRPSlosses);
+		World.NoErrors();
+	}
+
+	[Fact]
+	public void TestDialog_AcceptRunsTheActionItemThenGoesOn()
+	{
+		World.Fresh();
+		Engine.LoadScene("BunkHouse");
+		World.Get<BunkHouseController>("BunkHouse").enabled = false;
+		Engine.Step(1f / 60f);
+		// Run as the editor runs its context menu.
+		typeof(DialogSystem).GetMethod("TestDialog", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(World.Get<DialogSystem>("DialogSystem"), null);
+		Assert.True(World.Until(() => {
+			if (World.Obj("Accept") != null) {
+				Program.Click("Accept");
+			}
+			else if (World.Obj("Continue") != null) {
+				Program.Click("Continue");
+			}
+			return World.Text("DialogText").StartsWith("You clicked yes.");
+		}, 30));
 		World.NoErrors();
 	}
 

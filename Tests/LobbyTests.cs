@@ -104,6 +104,7 @@ public class LobbyTests
 				Assert.True(RealUntil(() => World.Clip("Player2") == "PodiumWin", 10));
 				Program.Click("Back");
 				Assert.True(RealUntil(() => Engine.LoadedScene == "Title", 5));
+				Assert.All(new[] { "OnPeerConnect", "OnPeerDisconnect", "OnData" }, e => Assert.Null(World.GetStatic(typeof(MultiPeerConnectivity), e)));
 				Assert.True(RealUntil(() => bob.Exited(), 15));
 				string[] shows = bob.Output.Split("--- MultiplayerLobby");
 				Assert.Equal(3, shows.Length);

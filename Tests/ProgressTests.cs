@@ -13,8 +13,15 @@ public class ProgressTests
 	public void Closet_ClickedGearIsEquippedShownAndUsedInTheNextRace()
 	{
 		World.Fresh();
-		World.Load("Title");
-		foreach (string item in new[] { "Hat_Sombrero", "Board_Rocket", "Weapon_Wrench", "Trick_Superbro" }) {
+		Engine.LoadScene("Title");
+		// An item may have its button on a child.
+		GameObject sombrero = new GameObject("Hat_Sombrero");
+		World.Get<EquipmentController>("EquipmentCloset").hatItems[2] = sombrero.AddComponent<EquipmentItem>();
+		GameObject button = new GameObject("Hat_SombreroButton");
+		button.transform.parent = sombrero.transform;
+		button.AddComponent<tk2dUIItem>();
+		Engine.Step(1f / 60f);
+		foreach (string item in new[] { "Hat_SombreroButton", "Board_Rocket", "Weapon_Wrench", "Trick_Superbro" }) {
 			Program.Click(item);
 		}
 		GameModel m = World.Model;

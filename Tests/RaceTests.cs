@@ -27,6 +27,7 @@ public class RaceTests
 		World.Fresh(10);
 		World.Load("Game");
 		SurferController p = World.Get<SurferController>("Player");
+		Assert.All(SurfGameController.instance.surfers.Where(s => !s.isPlayer && s.surferID != SurferID.SurfAce), s => Assert.InRange(s.totalTrickPoints, 100, 199));
 		World.Wait(1.5f);
 		Assert.True(World.Model.hasDoneTutorial.Get());
 		Assert.Equal(-380f, World.Obj("LeftThumb").transform.localPosition.x, 1);
@@ -153,7 +154,9 @@ public class RaceTests
 	public void Race_PauseResumeBackgroundRestartAndMainMenu()
 	{
 		World.Fresh();
-		World.Load("Practice");
+		Engine.LoadScene("Practice");
+		World.Get<SurfGameController>("SurfGameController").waveLoopClip = null;
+		Engine.Step(1f / 60f);
 		SurfGameController game = SurfGameController.instance;
 		Transform player = game.player.transform;
 		World.Wait(1);
