@@ -159,13 +159,13 @@ namespace UnityEngine
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
+		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 
 		public T GetComponentInParent<T>()
 		{
 			T own = GetComponent<T>();
 			return own != null || transform.parent == null ? own : transform.parent.GetComponentInParent<T>();
 		}
-		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 	}
 
 	public class Transform : Component, IEnumerable
