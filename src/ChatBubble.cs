@@ -33,7 +33,7 @@ public class ChatBubble : MonoBehaviour {
 		
 		Bounds textMeshBounds = textfield.GetEstimatedMeshBoundsForString(message);
 		Vector2 nDimensions = sprite.dimensions;
-		Vector3 textScale = textfield.transform.localPosition;
+		Vector3 textPosition = textfield.transform.localPosition;
 		// Line count rounds down, so textLineHeight must be non-zero and a partial line adds no
 		// height.
 		int lineCount = Mathf.FloorToInt(textMeshBounds.size.y/textLineHeight);
@@ -44,7 +44,7 @@ public class ChatBubble : MonoBehaviour {
 		nDimensions.x = (textMeshBounds.size.x+charWidthAdd)*0.5f;
 		sprite.dimensions = nDimensions;
 		// Writes the saved local position back, so resizing the sprite does not move the text.
-		textfield.transform.localPosition = textScale;
+		textfield.transform.localPosition = textPosition;
 	}
 	
 	[ContextMenu("Test message 'one liner text'")]

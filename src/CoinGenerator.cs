@@ -181,12 +181,12 @@ public class CoinGenerator : MonoBehaviour
 			bool lastFrameInAir = inAir;
 			float lastFrameYVel = yv;
 
-			float oldSpacingValue = Mathf.Min(1f, track / maxFlightTime);
+			float spacingBlend = Mathf.Min(1f, track / maxFlightTime);
 			bool maxFlightReached = track >= maxFlightTime;
 
 			// On the wave the gap between coins shrinks from 0.2s to 0.1s of travel as take-off
 			// gets closer.
-			float spacingValue = Mathf.Lerp(normalSpacing, normalSpacingTwo, oldSpacingValue);
+			float spacingValue = Mathf.Lerp(normalSpacing, normalSpacingTwo, spacingBlend);
 
 			if (inAir)
 			{
@@ -264,29 +264,29 @@ public class CoinGenerator : MonoBehaviour
 		{
 			GameObject coinInstance = TrashMan.spawn(prefab, position, Quaternion.identity);
 
-			BaseCoin bs = coinInstance.GetComponent<BaseCoin>();
-			if (bs != null)
+			BaseCoin coin = coinInstance.GetComponent<BaseCoin>();
+			if (coin != null)
 			{
-				bs.position = position;
+				coin.position = position;
 
 				// Coins at or above the wave break line count as air coins for the group's air
 				// reward.
-				bs.isAirCoin = position.y >= playerSurfer.wave.waveBreakY;
+				coin.isAirCoin = position.y >= playerSurfer.wave.waveBreakY;
 
-				coinInstances.Add(bs);
+				coinInstances.Add(coin);
 
-				bs.group = currentCoinGroup;
+				coin.group = currentCoinGroup;
 				if (currentCoinGroup != null)
 				{
 					currentCoinGroup.totalCoinCount++;
-					if (bs.isAirCoin)
+					if (coin.isAirCoin)
 					{
 						currentCoinGroup.airCoinCount++;
 					}
 				}
 			}
 
-			return bs;
+			return coin;
 		}
 
 		return null;

@@ -212,7 +212,7 @@ public class GameModel {
 	public bool hasWrenchedSurfAce = false;
 	public int bgmIndex = 0;
 	public int highestScoreOnStart = 0;
-	public int bestTrickTrickOnStart = 0;
+	public int bestTrickOnStart = 0;
 	public int consecutiveRPSlosses = 0;
 	public int gullsSmashed = 0;
 

@@ -81,14 +81,14 @@ public class RockPaperScissorsController : MonoBehaviour
 		if (flashColor != Color.white)
 		{
 			Color startColor = _flashColor;
-			Color flashColor = _flashColorTwo;
+			Color flashColorTwo = _flashColorTwo;
 
 			// The text color changes every fourth frame, so the flash speed depends on frame rate.
 			if (flashFrames%4 == 0)
 			{
 				if (winText.color == startColor)
 				{
-					winText.color = flashColor;
+					winText.color = flashColorTwo;
 				}
 				else
 				{

@@ -167,7 +167,7 @@ public class SurfGameController : MonoBehaviour {
 			// Snapshots of the best scores taken at start let later screens compare against them.
 			Points = 0;
 			model.highestScoreOnStart = model.HighestScore;
-			model.bestTrickTrickOnStart = model.BestTrick;
+			model.bestTrickOnStart = model.BestTrick;
 		}
 		if (backgroundMusic.Length > 0) {
 			AudioClip clip = backgroundMusic[GameModel.GetInstance().bgmIndex % backgroundMusic.Length];

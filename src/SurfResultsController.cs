@@ -77,7 +77,7 @@ public class SurfResultsController : MonoBehaviour
             newHighscore.gameObject.SetActive(false);
         }
 
-        if (gm.bestTrickTrickOnStart < gm.BestTrick) {
+        if (gm.bestTrickOnStart < gm.BestTrick) {
             bestTrick.gameObject.SetActive(false);
         } else {
             newBestTrick.gameObject.SetActive(false);

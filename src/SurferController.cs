@@ -1380,25 +1380,25 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 		
 		boardSpriteAnimator.gameObject.SetActive(false);
 		var boardLaunchAnim = Instantiate(animSettings.boardSpinAnim, boardSpriteAnimator.transform.position, Quaternion.identity) as GameObject;
-		var dbLaunch = boardLaunchAnim.GetComponent<BoardLaunchAnimation>();
-		dbLaunch.launchVector.x = surfSpeed + UnityEngine.Random.Range(-10f, 10f);
-		dbLaunch.GetComponent<tk2dSprite>().color = boardSpriteAnimator.Sprite.color;
-		dbLaunch.animDelta += UnityEngine.Random.value * 5.0f;
+		var boardLaunch = boardLaunchAnim.GetComponent<BoardLaunchAnimation>();
+		boardLaunch.launchVector.x = surfSpeed + UnityEngine.Random.Range(-10f, 10f);
+		boardLaunch.GetComponent<tk2dSprite>().color = boardSpriteAnimator.Sprite.color;
+		boardLaunch.animDelta += UnityEngine.Random.value * 5.0f;
 		if (UnityEngine.Random.value < 0.5f)
-			dbLaunch.animDelta *= -1.0f;
-		dbLaunch.animator.Play(boardSpriteAnimator.CurrentClip);
-		dbLaunch.animator.Pause();
-		dbLaunch.anim = boardSpriteAnimator.CurrentFrame;
+			boardLaunch.animDelta *= -1.0f;
+		boardLaunch.animator.Play(boardSpriteAnimator.CurrentClip);
+		boardLaunch.animator.Pause();
+		boardLaunch.anim = boardSpriteAnimator.CurrentFrame;
 		if (underBoardSpriteAnimator != null) {
 			if (underBoardSpriteAnimator.CurrentClip != null) {
-				dbLaunch.underAnimator.Play(underBoardSpriteAnimator.CurrentClip);
-				dbLaunch.underAnimator.Pause();
+				boardLaunch.underAnimator.Play(underBoardSpriteAnimator.CurrentClip);
+				boardLaunch.underAnimator.Pause();
 				
 			} else {
-				dbLaunch.underAnimator.gameObject.SetActive(false);
+				boardLaunch.underAnimator.gameObject.SetActive(false);
 			}
 		} else {
-			dbLaunch.underAnimator.gameObject.SetActive(false);
+			boardLaunch.underAnimator.gameObject.SetActive(false);
 		}
 		
 	}
