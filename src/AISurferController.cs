@@ -39,7 +39,7 @@ public class AISurferController : MonoBehaviour
     {
         // AICoastState is the starting state; build-speed and jump must be registered before any
         // state asks to change to them.
-        stateMachine = new global::Prime31.StateKit.SKStateMachine<AISurferController>(this, new AICoastState()); 
+        stateMachine = new SKStateMachine<AISurferController>(this, new AICoastState()); 
         stateMachine.addState(new AIBuildSpeedState());
         stateMachine.addState(new AIJumpState());
 

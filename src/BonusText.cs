@@ -39,7 +39,7 @@ public class BonusText : MonoBehaviour {
 		lastFrames = frames;
 		
 		// Scaled to frame-rate units, so riseVector is distance per 60 fps frame.
-		transform.position += riseVector * (Time.deltaTime/0.016666668f);
+		transform.position += riseVector * (Time.deltaTime/(1f/60f));
 		riseVector += riseDeltaVector * Time.deltaTime;
 		
 		if (Time.time - startTime > lifetime)

@@ -70,8 +70,7 @@ public class SunsetRaceController : MonoBehaviour {
 
     // update seconds timer
     if (playerSurfer.surfer.onBoard) {
-        float time = Time.time - realtimeAtStart;
-        int s = Mathf.FloorToInt(time);
+        int s = Mathf.FloorToInt(Time.time - realtimeAtStart);
         // The text is only rebuilt when the whole second changes, plus at second zero so the field
         // is set on the first frames.
         if ((s != lastTotalSeconds) || s == 0) {

@@ -150,7 +150,7 @@ public class SurfGameController : MonoBehaviour {
 	}
 
 	void Awake() {
-		Fader fader = Fader.GetInstance();
+		Fader.GetInstance();
 		instance = this;
 		startupTime = Time.time;
 		if (pauseMenu != null) {
@@ -172,7 +172,7 @@ public class SurfGameController : MonoBehaviour {
 		if (backgroundMusic.Length > 0) {
 			AudioClip clip = backgroundMusic[GameModel.GetInstance().bgmIndex % backgroundMusic.Length];
 			GameModel.GetInstance().bgmIndex++;
-			SoundKit.SKSound sound = SoundKit.instance.playBackgroundMusic(clip, true);
+			SoundKit.instance.playBackgroundMusic(clip, true);
 			SoundKit.instance.backgroundSound.Volume = 0;
 			SoundKit.instance.backgroundSound.fadeIn(1f);
 		}

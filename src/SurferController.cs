@@ -380,8 +380,7 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 	}
 	
 	GameObject MakeSprayObj() {
-		var splash = Instantiate(animSettings.sprayPrefab, Vector3.one, Quaternion.identity) as GameObject;
-		return splash;
+		return Instantiate(animSettings.sprayPrefab, Vector3.one, Quaternion.identity) as GameObject;
 	}
 	
 	void MakeSpray(float angle) {
@@ -474,10 +473,7 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 	}
 	
 	private Vector3 WrenchPos() {
-		Vector3 wrenchCheckPos;
-		wrenchCheckPos = new Vector3();
-		
-		wrenchCheckPos = transform.position;
+		Vector3 wrenchCheckPos = transform.position;
 		wrenchCheckPos.x += Mathf.Cos(angle) * wrenchDist;
 		wrenchCheckPos.y += Mathf.Sin(angle) * wrenchDist;
 		
@@ -519,7 +515,7 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 		
 			PlaySound(animSettings.hitSound);
 			
-			var forceVector = new UnityEngine.Vector3(UnityEngine.Mathf.Cos(angle) * 100.0f, UnityEngine.Mathf.Sin(angle) * 100.0f, 0);
+			var forceVector = new Vector3(Mathf.Cos(angle) * 100.0f, Mathf.Sin(angle) * 100.0f, 0);
 			target.ReceiveWrenchForce(forceVector);
 			
 			var killed = target.GetWrenched(wrenchDamage);
@@ -1108,14 +1104,11 @@ public class SurferController : MonoBehaviour, IWrenchTarget {
 			launchStartAngle = angle;
 			
 			var ptsToAdd = 0;
-			var playSound = true;
-			
 			string awesomeMsg = string.Empty;
 			
 			if (isPlayer) {
 				PlaySound(animSettings.trickSoundOne);
 			}
-			playSound = false;
 			threeSixtiesSinceLaunch += Mathf.Abs(idxDelta);
 			// Points depend on threeSixtiesSinceLaunch, not on the argument. This gives 100 per
 			// spin count, capped at 600 from the sixth spin on.

@@ -143,8 +143,7 @@ public class TrickUIController : MonoBehaviour {
 
         if( lastSpinIndex >= 0 )
         {
-            string fullString = radSpinWord + " " + description;
-            trickStrings[ lastSpinIndex ] = fullString;
+            trickStrings[ lastSpinIndex ] = radSpinWord + " " + description;
         }
 
         lastSpinWasFrontside = frontside;

@@ -39,9 +39,7 @@ public class WaveController : MonoBehaviour
         waveBreakSpeed += waveBreakSpeedDelta * Time.deltaTime;
         waveBreakSpeed = Mathf.Min( waveBreakSpeed, waveBreakMaxSpeed );
 
-        float delta = ( waveBreakSpeed * Time.deltaTime );
-
-        waveBreakPosX += delta;
+        waveBreakPosX += waveBreakSpeed * Time.deltaTime;
         // Max before Min: if the camera moves far ahead, the break is dragged up to trail it by
         // cameraCatchupDistance.
         waveBreakPosX = Mathf.Max( waveBreakPosX, camera2D.transform.position.x - cameraCatchupDistance );
